@@ -130,7 +130,7 @@ class FDTD_func {
     double dz = FDTD.dz;
     double dt = FDTD.dt;
 
-    for (int i = 0; i < FDTD.src.Length; i++) {
+    for (int i = start3; i < stop3; i++) {
       SOURCE s = FDTD.src[i];
       int type = s.type;
 

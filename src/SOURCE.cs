@@ -2,6 +2,14 @@ using System;
 
 public struct SOURCE
 {
+	public enum SRCTYPE
+	{
+		CW = 0,
+		GAUSS = 1,
+		PULS = 2,
+		AD = 3
+	}
+
 	public int dir;
 
 	public int nxyz;
