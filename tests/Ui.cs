@@ -29,6 +29,11 @@ static class Ui
 			.Invoke(control, new object[] { new MouseEventArgs(button, 1, x, y, 0) });
 	}
 
+	public static T get<T>(object form, string name)
+	{
+		return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+	}
+
 	// the main window as the program starts it, run until the probe has n steps, then stopped
 	public static denji.Form1 main_window(int n)
 	{
