@@ -52,7 +52,7 @@ public class M3D : IDisposable
 		cbm[m] = b;
 	}
 
-	// 電界強度[V/m] → 透明度, 色 (弱い:透明で青, 強い:不透明で赤)
+	// 電界強度[V/m] → 透明度, 色 (弱い:透明で暗い青, 強い:不透明で赤)
 	public static void color(double val, ref int a, ref int r, ref int g, ref int b)
 	{
 		double v;
@@ -64,7 +64,7 @@ public class M3D : IDisposable
 		a = (int)(v * 255);
 		r = (int)(v * 255);
 		g = (int)(v * (1 - v) * 4 * 255);
-		b = (int)((1 - v) * 255);
+		b = (int)(Math.Min(1, v * 4) * (1 - v) * 255);
 	}
 
 	// scale 10 で感度10倍
