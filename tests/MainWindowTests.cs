@@ -75,9 +75,17 @@ public class MainWindowTests
 	[Fact]
 	public void Colour_rules()
 	{
-		using (new M3D())
+		using (M3D m3d = new M3D())
 		{
 			Assert.Equal(0u, expected(0) >> 24);
+			// a larger scale shows a weaker field
+			uint faint = expected(10) >> 24;
+			M3D.scale += 10;
+			m3d.set_scale();
+			Assert.True(expected(10) >> 24 > faint);
+			M3D.scale -= 10;
+			m3d.set_scale();
+
 			uint last = 0;
 			foreach (double v in new[] { 1.0, 10, 100, 1e3, 1e4, 1e5, 1e9 })
 			{
