@@ -13,7 +13,6 @@ namespace denji
     public class Form2 : System.Windows.Forms.Form
     {
         public EDIT edit;
-        public Font font;
         public int layer;
         public int mdown;
         public int mcell;
@@ -57,7 +56,6 @@ namespace denji
             InitializeComponent();
 
             edit = new EDIT(menuStrip1.Height);
-            font = new Font("MS UI Gothic", 9, FontStyle.Regular, GraphicsUnit.Point, (((byte)(128))));
             layer = mdown = 0;
             mcell = -1;
             set_values();
@@ -150,13 +148,8 @@ namespace denji
         // Clean up any resources being used.
         protected override void Dispose(bool disposing)
         {
-            if (disposing)
-            {
-                if (components != null)
+            if (disposing && components != null)
                 components.Dispose();
-
-                edit.Dispose();
-            }
 
                 base.Dispose(disposing);
         }
@@ -387,13 +380,10 @@ namespace denji
           Invalidate();
           }
           else
-          if (e.X < 64 * 7 && e.Y >= EDIT.yoff && e.Y < EDIT.yoff + 64 * 7 && FDTD.ex != null)
-          {
-          if (cell_x(e.X) * 64 + cell_y(e.Y) != mcell)
+          if (e.X < 64 * 7 && e.Y >= EDIT.yoff && e.Y < EDIT.yoff + 64 * 7 && cell_x(e.X) * 64 + cell_y(e.Y) != mcell)
           {
           mcell = cell_x(e.X) * 64 + cell_y(e.Y);
           toolTip1.Show(edit.get_value(cell_x(e.X), cell_y(e.Y), layer), this, e.X + 16, e.Y + 16);
-          }
           }
     }
 

@@ -22,7 +22,7 @@ public enum _D3DPRIMITIVETYPE
 // Direct3D: a vertex already in screen space (x, y in pixels), with its colour as ARGB.
 public struct D3DTLVERTEX
 {
-	public float x, y, z, rhw;
+	public float x, y;
 	public uint color;
 }
 
@@ -36,7 +36,7 @@ public class Direct3DDevice
 
 	public static Direct3DDevice Create(IntPtr hwnd, int width, int height)
 	{
-		if (hwnd == IntPtr.Zero || width <= 0 || height <= 0) return null;
+		if (width <= 0 || height <= 0) return null;
 		Direct3DDevice dev = new Direct3DDevice();
 		dev.hwnd = hwnd;
 		dev.width = width;

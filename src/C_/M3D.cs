@@ -59,7 +59,6 @@ public class M3D : IDisposable
 
 		v = val * factor;
 		if (v > 1) v = 1;
-		if (v < 0) v = 0;
 
 		a = (int)(v * 255);
 		r = (int)(v * 255);

@@ -104,8 +104,6 @@ public partial class D3D
 
 			p.x = this.width * 0.5f + (x * u[0] + y * u[1] + z * u[2]) * s;
 			p.y = this.height * 0.5f - (x * w[0] + y * w[1] + z * w[2]) * s;
-			p.z = 0.5f;
-			p.rhw = 1f;
 			Module1.vb[i * 2 + 1] = p;
 		}
 		this.rotaring = 0;
