@@ -73,6 +73,10 @@ public class EDIT : IDisposable
     {
       this.edit_bmp.Dispose();
     }
+    if (this.font != null)
+    {
+      this.font.Dispose();
+    }
   }
 
   private void f2char(byte[] buf, double val)
@@ -481,6 +485,7 @@ public class EDIT : IDisposable
 				}
 			}
 			g.FillRectangle(brush, k, dy, 7, 7);
+			brush.Dispose();
 			j += 1;
 			dy += 7;
 		}

@@ -70,7 +70,7 @@ namespace denji {
 
     public void init_draw() {
       this.moved = 1;
-      if (this.running == 0) {
+      if (this.running == 0 && this.d3d != null) {
         this.d3d.rot_xz();
         if (this.farrow != 0) {
           this.m3d.set_color_fine();
@@ -372,7 +372,9 @@ namespace denji {
 
     private void continueToolStripMenuItem_Click(Object sender, EventArgs e) {
       if (this.running == 0) {
-        this.init_graphics();
+        if (!this.init_graphics()) {
+          return;
+        }
         this.run();
       }
     }
@@ -518,7 +520,9 @@ namespace denji {
       }
       num1 = (float)FDTD.dz;
       D3D.zr = num1 / (float)FDTD.dx;
-      this.init_graphics();
+      if (!this.init_graphics()) {
+        return;
+      }
       if (this.edit_form.edit.name != "") {
         this.fdtd.name = this.edit_form.edit.name;
         text = new StringBuilder().Append(this.fdtd.name).Append(" : ").Append("DENJI").Append(" ").Append("version 1.46").Append(" ").Append("Copyright (c) 2009-2012 by Sample Author").ToString();

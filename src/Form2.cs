@@ -123,7 +123,7 @@ namespace denji
 
         public void open_file(string file)
         {
-              using (System.IO.Stream st = new System.IO.FileStream(file, System.IO.FileMode.Open))
+              using (System.IO.Stream st = new System.IO.FileStream(file, System.IO.FileMode.Open, System.IO.FileAccess.Read))
               {
               edit.read_file(st);
               }

@@ -17,6 +17,7 @@ namespace denji
 		int wait;
 
 		System.Threading.Thread th;
+		System.Threading.SynchronizationContext ui;// 窓のスレッドへ
 
 		FDTD fdtd;
 		M3D m3d;
@@ -39,6 +40,7 @@ namespace denji
 				edit = new EDIT(0);
 				view = new VIEW(0);
 				wait = n = stop = 0;
+				ui = System.Threading.SynchronizationContext.Current;
 				this.th = new System.Threading.Thread(run);
 				this.th.Start();
 				done = true;
@@ -81,11 +83,11 @@ namespace denji
 			for(i = 0; i < this.files.Length; ++i){
 				if(this.files[i] == "-n"){
 					i++;
-					nmax = Int32.Parse(this.files[i]);
+					if(i < this.files.Length && Int32.TryParse(this.files[i], out m)){ nmax = m; }
 					continue;
 				}
 				try{
-					st = new System.IO.FileStream(this.files[i],System.IO.FileMode.Open);
+					st = new System.IO.FileStream(this.files[i],System.IO.FileMode.Open,System.IO.FileAccess.Read);
 				}catch{
 					continue;
 				}
@@ -95,7 +97,7 @@ namespace denji
 						v = files[i].Split(ch);
 						fdtd.name = v[v.Length - 1];
 						sp = " ";
-						this.Text=""+fdtd.name+" : "+"DENJI"+sp+"version 1.46"+sp+"Copyright (c) 2009-2012 by Example Author";
+						ui.Post(s => this.Text = (string)s, ""+fdtd.name+" : "+"DENJI"+sp+"version 1.46"+sp+"Copyright (c) 2009-2012 by Example Author");
 						this.Invalidate();
 
 						edit.set_material();
@@ -123,11 +125,11 @@ namespace denji
 
 			fdtd.name = "FINISH";
 			sp = " ";
-			this.Text=""+"DENJI"+sp+"version 1.46"+sp+"Copyright (c) 2009-2012 by Example Author";
+			ui.Post(s => this.Text = (string)s, ""+"DENJI"+sp+"version 1.46"+sp+"Copyright (c) 2009-2012 by Example Author");
 			this.Invalidate();
 
 			stop = 1;
-			Close();
+			ui.Post(s => Close(), null);
 		}
 
 		void InitializeComponent()

@@ -43,7 +43,7 @@ internal class UNIT
 			double num4 = (er - 1.0) * 0.5 / Math.Sqrt(h * 12.0 / w + 1.0) + (er + 1.0) * 0.5;
 			double num5 = PI * 120.0;
 			double num6 = w / h;
-			double num7 = Math.Log(num6 + 1.444) * 0.677 + (num6 + 1.393);
+			double num7 = Math.Log(num6 + 1.444) * 0.667 + (num6 + 1.393);
 			result = num5 / (Math.Sqrt(num4) * num7);
 		}
 		return result;

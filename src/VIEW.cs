@@ -167,6 +167,9 @@ public class VIEW : System.IDisposable {
 		if(peakv_bmp != null){
 			peakv_bmp.Dispose();
 		}
+		if(penR != null){ penR.Dispose(); }
+		if(penG != null){ penG.Dispose(); }
+		if(font != null){ font.Dispose(); }
 		if(time != null){ time = null; }
 		if(freq != null){ freq = null; }
 		if(eh != null){ eh = null; }
@@ -441,6 +444,7 @@ public class VIEW : System.IDisposable {
 					sb = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(255,r,g,b));
 					brush = sb;
 					gr.FillRectangle(sb,j,i,2,2);
+					sb.Dispose();
 				}
 			}
 		}
@@ -474,6 +478,7 @@ public class VIEW : System.IDisposable {
 					sb = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(255,r,g,b));
 					brush = sb;
 					gr.FillRectangle(sb,j,i,2,2);
+					sb.Dispose();
 				}
 			}
 		}

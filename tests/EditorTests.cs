@@ -38,7 +38,8 @@ public class EditorTests
 			drag(a, MouseButtons.Left, 1, 1, 3, 2);
 			a.save_file(file);
 			Ui.click(b, "File", "Sample", "Sample 2");
-			b.open_file(file);
+			using (File.OpenRead(file))// another reader holds it, so it opens for reading only
+				b.open_file(file);
 
 			Assert.Equal("denji_saved", b.edit.name);
 			Assert.Equal(a.edit.mat.Cast<byte>(), b.edit.mat.Cast<byte>());

@@ -30,6 +30,13 @@ public class ViewerTests
 			Assert.StartsWith("model1 : DENJI", form.Text);
 			Assert.EndsWith(" Viewer : model1", form.view_form.Text);
 			Assert.Equal("model1", VIEW.name);
+
+			// an empty model, applied as closing the editor does: no source
+			Ui.click(form.edit_form, "File", "Sample", "Empty");
+			form.edit_form.edit.set_material();
+			Ui.click(form, "Run", "Start");
+			Assert.Empty(FDTD.src);
+			wait(() => VIEW.nmax >= 5);
 		}
 	}
 
@@ -45,6 +52,34 @@ public class ViewerTests
 			wait(() => FDTD.tsec > t);
 			Ui.click(form, "Stop");
 			Assert.Equal(0, form.running);
+		}
+	}
+
+	[Fact]
+	public void Start_and_Continue_stay_stopped_while_the_graphics_cannot_start()
+	{
+		using (denji.Form1 form = Ui.main_window(5))
+		using (System.Windows.Forms.Timer ok = new System.Windows.Forms.Timer())
+		{
+			// the error box is closed as a user does
+			ok.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) f.Close(); };
+			ok.Start();
+			Size size = form.ClientSize;
+			form.MinimumSize = Size.Empty;
+			foreach (string item in new[] { "Start", "Continue" })
+			{
+				form.ClientSize = Size.Empty;// no room to draw in: the device cannot start
+				Ui.click(form, "Run", item);
+				Assert.Null(form.d3d);
+				Assert.Equal(0, form.running);
+			}
+			Ui.mouse(form, "Up", MouseButtons.Left, 0, 0);
+
+			form.ClientSize = size;
+			Ui.click(form, "Run", "Start");
+			Assert.NotNull(form.d3d);
+			wait(() => VIEW.nmax >= 5);
+			Ui.click(form, "Stop");
 		}
 	}
 

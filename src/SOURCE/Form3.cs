@@ -62,7 +62,7 @@ namespace denji
 
         public void init()
         {
-              if (FDTD.src != null)
+              if (FDTD.src != null && FDTD.src.Length > 0)
               {
               set_xyz(FDTD.src[0].dir);
               }
@@ -187,6 +187,10 @@ namespace denji
             if(components != null)
             {
             components.Dispose();
+            }
+            if(font != null)
+            {
+            font.Dispose();
             }
         }
 
