@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 
 public partial class D3D : IDisposable
 {
@@ -341,7 +340,7 @@ public partial class D3D : IDisposable
 		while (num42 < 64);
 	}
 
-	private unsafe void rh()
+	private unsafe void release()
 	{
 		if (this.d3d != null)
 		{
@@ -360,7 +359,7 @@ public partial class D3D : IDisposable
 		Module1.ha = _D3DPRIMITIVETYPE.D3DPT_LINELIST;
 	}
 
-	protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+	protected virtual unsafe void Dispose(bool disposing)
 	{
 		if (disposing)
 		{

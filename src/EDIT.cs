@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.IO;
 using System.Drawing;
@@ -37,9 +36,9 @@ public class EDIT : IDisposable
 		init();
 		}
 
-  protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+  protected virtual void Dispose(bool disposing)
   {
-    if (disposing) this.rl();
+    if (disposing) this.release();
   }
   public void Dispose()
   {
@@ -47,7 +46,7 @@ public class EDIT : IDisposable
 	  GC.SuppressFinalize(this);
   }
 
-  private void rl()
+  private void release()
   {
     if (this.sig != null)
     {

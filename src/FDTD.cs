@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.ExceptionServices;
 using System.Threading;
 
 public class FDTD : MUR
@@ -186,7 +185,7 @@ public class FDTD : MUR
 		}
 	}
 
-	void rj()
+	void release()
 	{
 		if (src != null) src = null;
 		if (ex != null) ex = null;
@@ -335,14 +334,13 @@ public class FDTD : MUR
 		return a;
 	}
 
-	[HandleProcessCorruptedStateExceptions()]
 	protected override void Dispose(bool disposing)
 	{
 		if (disposing)
 		{
 			try
 			{
-				rj();
+				release();
 			}
 			finally
 			{

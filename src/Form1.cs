@@ -152,7 +152,7 @@ namespace denji {
     protected override void Dispose(bool disposing) {
       if (disposing) {
         try {
-          this.rq();
+          this.release();
         }
         finally {
           base.Dispose(true);
@@ -162,7 +162,7 @@ namespace denji {
       }
     }
 
-    private void rq() {
+    private void release() {
       Form3 form;
       Thread thread;
       Thread thread1;

@@ -51,7 +51,7 @@ namespace denji
 			}
 		}
 
-		void rn()
+		void release()
 		{
 			if(stop == 0){
 				stop = 1;
@@ -173,12 +173,12 @@ namespace denji
 			}
 		}
 
-		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]protected override void Dispose(bool disposing)
+		protected override void Dispose(bool disposing)
 		{
 			try{
 				if( disposing )
 				{
-						rn();
+						release();
 				}
 			}finally{
 				base.Dispose(disposing);

@@ -116,7 +116,7 @@ public class M3D : IDisposable
 		exec(fem + 3);
 	}
 
-	void rx()
+	void release()
 	{
 		if (mat != null) mat = null;
 		if (cam != null) cam = null;
@@ -129,7 +129,7 @@ public class M3D : IDisposable
 	{
 		if (disposing)
 		{
-			rx();
+			release();
 		}
 	}
 

@@ -317,7 +317,7 @@ public class MUR : IDisposable {
     exjn = new double[80*80];
   }
 
-  private void ri() {
+  private void release() {
     if (c0x != null) c0x = null;
     if (c0y != null) c0y = null;
     if (c0z != null) c0z = null;
@@ -368,7 +368,7 @@ public class MUR : IDisposable {
 
   protected virtual void Dispose(bool disposing) {
     if (disposing) {
-      ri();
+      release();
     }
   }
 

@@ -156,7 +156,7 @@ public class VIEW : System.IDisposable {
 		init();
 	}
 
-	void rm()
+	void release()
 	{
 		if(wave_bmp != null){
 			wave_bmp.Dispose();
@@ -624,10 +624,10 @@ public class VIEW : System.IDisposable {
 		return(peakv_bmp);
 	}
 
-	protected virtual void Dispose(bool n)
+	protected virtual void Dispose(bool disposing)
 	{
-		if(n){
-				rm();
+		if(disposing){
+				release();
 		}
 	}
 	public void Dispose()
