@@ -9,7 +9,7 @@ public struct D3D_array
 
 public static class Module1
 {
-	public static _D3DPRIMITIVETYPE ha;
+	public static _D3DPRIMITIVETYPE primitive;
 
 	public static D3DTLVERTEX[] vb;// 頂点 i : vb[i * 2], 線の先 : vb[i * 2 + 1]
 
@@ -80,7 +80,7 @@ public partial class D3D
 		float[] u = new float[3];
 		float[] w = new float[3];
 
-		this.rotaring = 1;
+		this.rotating = 1;
 		this.init_xyz();
 		cx = (float)Math.Cos(rx * Math.PI / 180);
 		sx = (float)Math.Sin(rx * Math.PI / 180);
@@ -106,7 +106,7 @@ public partial class D3D
 			p.y = this.height * 0.5f - (x * w[0] + y * w[1] + z * w[2]) * s;
 			Module1.vb[i * 2 + 1] = p;
 		}
-		this.rotaring = 0;
+		this.rotating = 0;
 	}
 
 	public static void set_cv(int i, uint a, uint r, uint g, uint b)
@@ -128,18 +128,18 @@ public partial class D3D
 	{
 		Direct3DDevice dev = device();
 
-		if (dev == null || this.drawing != 0 || this.rotaring != 0) return;
+		if (dev == null || this.drawing != 0 || this.rotating != 0) return;
 		this.drawing = 1;
 		try
 		{
 			dev.Clear(0xff000000);
-			if (Module1.ha == _D3DPRIMITIVETYPE.D3DPT_LINELIST)
+			if (Module1.primitive == _D3DPRIMITIVETYPE.D3DPT_LINELIST)
 			{
-				dev.DrawPrimitiveUP(Module1.ha, 64 * 64 * 64, Module1.vb, 1);
+				dev.DrawPrimitiveUP(Module1.primitive, 64 * 64 * 64, Module1.vb, 1);
 			}
 			else
 			{
-				dev.DrawPrimitiveUP(Module1.ha, 64 * 64 * 64, Module1.vb, 2);
+				dev.DrawPrimitiveUP(Module1.primitive, 64 * 64 * 64, Module1.vb, 2);
 			}
 			dev.Present();
 		}

@@ -586,7 +586,7 @@ public class EDIT : IDisposable
 
 public void draw_mat(int color, int layer, int fdraw)
 {
-	int      my,mx,i;
+	int      mx,my,i;
 
 	if(mx0 >= mx1)
 	{
@@ -600,32 +600,32 @@ public void draw_mat(int color, int layer, int fdraw)
 		my0 = my1 - 1;
 		my1 = i + 1;
 	}
-	my = mx0;
-	if (my < mx1)
+	mx = mx0;
+	if (mx < mx1)
 	{
 		do
 		{
-			mx = my0;
-			if (mx < my1)
+			my = my0;
+			if (my < my1)
 			{
 				do
 				{
             if (fdraw == 1)
             {
-              this.set_mat(my, mx, layer, (byte)color);
+              this.set_mat(mx, my, layer, (byte)color);
             }
             else
             {
-				    this.set_mat(my, mx, layer, 0);
+				    this.set_mat(mx, my, layer, 0);
 				    
 				}
-					mx += 1;
+					my += 1;
 				}
-				while (mx < my1);
+				while (my < my1);
 			}
-			my += 1;
+			mx += 1;
 		}
-		while (my < mx1);
+		while (mx < mx1);
 	}
 }
 

@@ -28,7 +28,7 @@ namespace denji {
     private ToolStripMenuItem startToolStripMenuItem;
     private ToolStripMenuItem continueToolStripMenuItem;
     private ToolStripMenuItem viewerToolStripMenuItem;
-    private ToolStripMenuItem cUDAToolStripMenuItem;
+    private ToolStripMenuItem precisionToolStripMenuItem;
     private ToolStripMenuItem stopToolStripMenuItem;
     private ToolStripMenuItem editToolStripMenuItem;
     private ToolStripMenuItem viewToolStripMenuItem;
@@ -95,7 +95,7 @@ namespace denji {
         this.d3d.height = x.Height;
         num1 = this.d3d.init();
         if (num1 == 2) {
-          this.cUDAToolStripMenuItem.Enabled = true;
+          this.precisionToolStripMenuItem.Enabled = true;
         } else if (num1 == 0) {
           MessageBox.Show("Error: while DirectX initializing...");
           this.d3d = null;
@@ -202,7 +202,7 @@ namespace denji {
       this.startToolStripMenuItem = new ToolStripMenuItem();
       this.continueToolStripMenuItem = new ToolStripMenuItem();
       this.viewerToolStripMenuItem = new ToolStripMenuItem();
-      this.cUDAToolStripMenuItem = new ToolStripMenuItem();
+      this.precisionToolStripMenuItem = new ToolStripMenuItem();
       this.stopToolStripMenuItem = new ToolStripMenuItem();
       this.editToolStripMenuItem = new ToolStripMenuItem();
       this.viewToolStripMenuItem = new ToolStripMenuItem();
@@ -227,7 +227,7 @@ namespace denji {
       this.menuStrip1.TabIndex = 0;
       this.menuStrip1.Text = "menuStrip1";
       this.runToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {this.startToolStripMenuItem, this.continueToolStripMenuItem,
-        this.viewerToolStripMenuItem, this.cUDAToolStripMenuItem});
+        this.viewerToolStripMenuItem, this.precisionToolStripMenuItem});
       this.runToolStripMenuItem.Name = "runToolStripMenuItem";
       this.runToolStripMenuItem.Size = new Size(0x2E, 0x18);
       this.runToolStripMenuItem.Text = "Run";
@@ -249,12 +249,12 @@ namespace denji {
       this.viewerToolStripMenuItem.Size = new Size(0x98, 0x18);
       this.viewerToolStripMenuItem.Text = "Viewer";
       this.viewerToolStripMenuItem.Click += new EventHandler(this.viewerToolStripMenuItem_Click);
-      this.cUDAToolStripMenuItem.BackColor = Color.Black;
-      this.cUDAToolStripMenuItem.ForeColor = Color.White;
-      this.cUDAToolStripMenuItem.Name = "cUDAToolStripMenuItem";
-      this.cUDAToolStripMenuItem.Size = new Size(0x98, 0x18);
-      this.cUDAToolStripMenuItem.Text = "Precision";
-      this.cUDAToolStripMenuItem.Click += new EventHandler(this.cUDAToolStripMenuItem_Click);
+      this.precisionToolStripMenuItem.BackColor = Color.Black;
+      this.precisionToolStripMenuItem.ForeColor = Color.White;
+      this.precisionToolStripMenuItem.Name = "precisionToolStripMenuItem";
+      this.precisionToolStripMenuItem.Size = new Size(0x98, 0x18);
+      this.precisionToolStripMenuItem.Text = "Precision";
+      this.precisionToolStripMenuItem.Click += new EventHandler(this.precisionToolStripMenuItem_Click);
       this.stopToolStripMenuItem.BackColor = Color.Black;
       this.stopToolStripMenuItem.ForeColor = Color.White;
       this.stopToolStripMenuItem.Name = "stopToolStripMenuItem";
@@ -359,13 +359,13 @@ namespace denji {
       this.init_draw();
     }
 
-    private void cUDAToolStripMenuItem_Click(Object sender, EventArgs e) {
+    private void precisionToolStripMenuItem_Click(Object sender, EventArgs e) {
       if (this.farrow == 0) {
         this.farrow = 1;
-        this.cUDAToolStripMenuItem.Checked = true;
+        this.precisionToolStripMenuItem.Checked = true;
       } else {
         this.farrow = 0;
-        this.cUDAToolStripMenuItem.Checked = false;
+        this.precisionToolStripMenuItem.Checked = false;
       }
       this.init_draw();
     }

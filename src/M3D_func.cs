@@ -10,7 +10,7 @@ class M3D_func
 	{
 		int i;
 		double val;
-		int j, k, r = 0, g = 0, b = 0, alp = 0;
+		int j, k, a = 0, r = 0, g = 0, b = 0;
 
 		i = start;
 		while (i < stop)
@@ -28,10 +28,10 @@ class M3D_func
 				else if (M3D.fxyz == 3) val = Math.Abs(FDTD.ez[j]);
 				else val = FDTD.Esqrabs(j);
 
-				M3D.color(val, ref r, ref b, ref g, ref alp);
-				if (M3D.fwipe != 0) r = 0x3f;
+				M3D.color(val, ref a, ref r, ref g, ref b);
+				if (M3D.fwipe != 0) a = 0x3f;
 
-				D3D.set_cv(i, (uint)r, (uint)b, (uint)g, (uint)alp);
+				D3D.set_cv(i, (uint)a, (uint)r, (uint)g, (uint)b);
 			}
 
 			++i;
@@ -42,7 +42,7 @@ class M3D_func
 	{
 		int i;
 		double val;
-		int j, k, r = 0, g = 0, b = 0, alp = 0;
+		int j, k, a = 0, r = 0, g = 0, b = 0;
 
 		i = start;
 		while (i < stop)
@@ -60,10 +60,10 @@ class M3D_func
 				else if (M3D.fxyz == 3) val = Math.Abs(FDTD.hz[j]) * UNIT.Z0;
 				else val = FDTD.Hsqrabs(j) * UNIT.Z0;
 
-				M3D.color(val, ref r, ref b, ref g, ref alp);
-				if (M3D.fwipe != 0) r = 0x3f;
+				M3D.color(val, ref a, ref r, ref g, ref b);
+				if (M3D.fwipe != 0) a = 0x3f;
 
-				D3D.set_cv(i, (uint)r, (uint)b, (uint)g, (uint)alp);
+				D3D.set_cv(i, (uint)a, (uint)r, (uint)g, (uint)b);
 			}
 
 			++i;
@@ -96,7 +96,7 @@ class M3D_func
 	{
 		int i, j;
 		double val, c;
-		int k, r = 0, g = 0, b = 0, alp = 0;
+		int k, a = 0, r = 0, g = 0, b = 0;
 
 		i = start;
 		while (i < stop)
@@ -120,10 +120,10 @@ class M3D_func
 				else if (M3D.fxyz == 3) val = Math.Abs(FDTD.ez[j]);
 				else val = c;
 
-				M3D.color(val, ref r, ref b, ref g, ref alp);
-				if (M3D.fwipe != 0) r = 0x3f;
+				M3D.color(val, ref a, ref r, ref g, ref b);
+				if (M3D.fwipe != 0) a = 0x3f;
 
-				D3D.set_cv(i, (uint)r, (uint)b, (uint)g, (uint)alp, nx, ny, nz);
+				D3D.set_cv(i, (uint)a, (uint)r, (uint)g, (uint)b, nx, ny, nz);
 			}
 
 			++i;
@@ -134,7 +134,7 @@ class M3D_func
 	{
 		int i, j;
 		double val, c;
-		int k, r = 0, g = 0, b = 0, alp = 0;
+		int k, a = 0, r = 0, g = 0, b = 0;
 
 		i = start;
 		while (i < stop)
@@ -158,10 +158,10 @@ class M3D_func
 				else if (M3D.fxyz == 3) val = Math.Abs(FDTD.hz[j]) * UNIT.Z0;
 				else val = c * UNIT.Z0;
 
-				M3D.color(val, ref r, ref b, ref g, ref alp);
-				if (M3D.fwipe != 0) r = 0x3f;
+				M3D.color(val, ref a, ref r, ref g, ref b);
+				if (M3D.fwipe != 0) a = 0x3f;
 
-				D3D.set_cv(i, (uint)r, (uint)b, (uint)g, (uint)alp, nx, ny, nz);
+				D3D.set_cv(i, (uint)a, (uint)r, (uint)g, (uint)b, nx, ny, nz);
 			}
 
 			++i;

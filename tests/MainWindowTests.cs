@@ -63,12 +63,12 @@ public class MainWindowTests
 
 			// Precision: a short line along the field from each point
 			Ui.click(form, "Run", "Precision");
-			Assert.Equal(_D3DPRIMITIVETYPE.D3DPT_LINELIST, Module1.ha);
+			Assert.Equal(_D3DPRIMITIVETYPE.D3DPT_LINELIST, Module1.primitive);
 			D3DTLVERTEX p = Module1.vb[vertex(source) * 2], q = Module1.vb[vertex(source) * 2 + 1];
 			Assert.Equal(p.color, q.color);
 			Assert.True(Math.Abs(q.x - p.x) + Math.Abs(q.y - p.y) > 1);
 			Ui.click(form, "Run", "Precision");
-			Assert.Equal(_D3DPRIMITIVETYPE.D3DPT_POINTLIST, Module1.ha);
+			Assert.Equal(_D3DPRIMITIVETYPE.D3DPT_POINTLIST, Module1.primitive);
 		}
 	}
 
