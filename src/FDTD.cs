@@ -209,18 +209,8 @@ public class FDTD : MUR
 	public void init()
 	{
 		int i;
-		double a, b, c, d;
 
-		a=1/(dy*dy);
-		c = a;
-		d=1/(dx*dx);
-		b=d+c;
-		d = 1 / (dz * dz);
-		c = d;
-		a=1;
-		b=Math.Sqrt(a*c+b);
-		d = 0.99;
-		dt=d/b;
+		dt = 0.99 / Math.Sqrt(1 / (dx * dx) + 1 / (dy * dy) + 1 / (dz * dz));
 		dt/=UNIT.C;
 
 		i = 0;

@@ -40,7 +40,7 @@ class FDTD_func {
   {
     int kxyz, nxyz, hxyz, i, j, k;
     double dt;
-    double eps, sigma, micro, dec, hdec, hdxyz, cdxyz;
+    double eps, sigma, micro, dec, hdec;
 
     for (kxyz=start1; kxyz < stop1; kxyz++) {
       k = kxyz/(80*80);
@@ -57,13 +57,13 @@ class FDTD_func {
       micro = dt/FDTD.mu[kxyz];
       
       FDTD.ea[nxyz]  = 1 - dec/eps;
-      FDTD.ebx[nxyz] = hdxyz = hdec/FDTD.dx;
-      FDTD.eby[nxyz] = hdxyz = hdec/FDTD.dy;
-      FDTD.ebz[nxyz] = hdxyz = hdec/FDTD.dz;
+      FDTD.ebx[nxyz] = hdec/FDTD.dx;
+      FDTD.eby[nxyz] = hdec/FDTD.dy;
+      FDTD.ebz[nxyz] = hdec/FDTD.dz;
 
-      FDTD.tux[hxyz] = cdxyz = micro/FDTD.dx;
-      FDTD.tuy[hxyz] = cdxyz = micro/FDTD.dy;
-      FDTD.tuz[hxyz] = cdxyz = micro/FDTD.dz;
+      FDTD.tux[hxyz] = micro/FDTD.dx;
+      FDTD.tuy[hxyz] = micro/FDTD.dy;
+      FDTD.tuz[hxyz] = micro/FDTD.dz;
     }
   }
 

@@ -60,9 +60,8 @@ namespace denji {
       this.th = null;
       this.Text = new StringBuilder().Append("").Append("DENJI").Append(" ").Append("version 1.46").Append(" ").Append("Copyright (c) 2009-2012 by Sample Author").ToString();
       this.edit_form = new Form2();
-      Form3 form = new Form3();
-      this.view_form = form;
-      form.init();
+      this.view_form = new Form3();
+      this.view_form.init();
       this.m3d.set_scale();
       this.Show();
       this.run();
@@ -82,21 +81,17 @@ namespace denji {
     }
 
     public unsafe bool init_graphics() {
-      int num1;
-      IntPtr ptr1;
+      int result;
       try {
         if (this.d3d == null) {
-          ptr1 = this.Handle;
-          this.d3d = new D3D((void*)ptr1);
+          this.d3d = new D3D((void*)this.Handle);
         }
-        Size z = this.ClientSize;
-        this.d3d.width = z.Width;
-        Size x = this.ClientSize;
-        this.d3d.height = x.Height;
-        num1 = this.d3d.init();
-        if (num1 == 2) {
+        this.d3d.width = this.ClientSize.Width;
+        this.d3d.height = this.ClientSize.Height;
+        result = this.d3d.init();
+        if (result == 2) {
           this.precisionToolStripMenuItem.Enabled = true;
-        } else if (num1 == 0) {
+        } else if (result == 0) {
           MessageBox.Show("Error: while DirectX initializing...");
           this.d3d = null;
           return false;
@@ -115,10 +110,9 @@ namespace denji {
       this.running = 1;
       this.th = new Thread(new ThreadStart(this.run_cpu));
       this.th.Start();
-      Form3 form = this.view_form;
-      if (form.Visible) {
-        form.running = 1;
-        this.vw = new Thread(new ThreadStart(form.run));
+      if (this.view_form.Visible) {
+        this.view_form.running = 1;
+        this.vw = new Thread(new ThreadStart(this.view_form.run));
         this.vw.Start();
       }
     }
@@ -139,9 +133,8 @@ namespace denji {
             this.m3d.set_color();
           }
           this.d3d.draw();
-          FIELD field = field1;
           if (VIEW.nmax < 0x61a8) {
-            VIEW.time[VIEW.nmax] = field;
+            VIEW.time[VIEW.nmax] = field1;
             VIEW.nmax += 1;
           }
           this.view_form.view.set_peak();
@@ -163,35 +156,25 @@ namespace denji {
     }
 
     private void release() {
-      Form3 form;
-      Thread thread;
-      Thread thread1;
-      M3D md3;
-      FDTD fd;
-      form = this.view_form;
-      if (form != null) {
-        form.running = 0;
-        thread1 = this.vw;
-        if (thread1 != null && thread1.IsAlive) {
+      if (this.view_form != null) {
+        this.view_form.running = 0;
+        if (this.vw != null && this.vw.IsAlive) {
           this.vw.Join();
         }
         this.view_form.Close();
       }
       this.running = 0;
-      thread = this.th;
-      if (thread != null && thread.IsAlive) {
+      if (this.th != null && this.th.IsAlive) {
         this.th.Join();
       }
-      md3 = this.m3d;
-      if (md3 != null) {
-        ((IDisposable)md3).Dispose();
+      if (this.m3d != null) {
+        this.m3d.Dispose();
       }
-      fd = this.fdtd;
-      if (fd != null) {
-        ((IDisposable)fd).Dispose();
+      if (this.fdtd != null) {
+        this.fdtd.Dispose();
       }
       if (this.components != null) {
-        ((IDisposable)this.components).Dispose();
+        this.components.Dispose();
       }
     }
 
@@ -380,17 +363,12 @@ namespace denji {
     }
 
     private void editToolStripMenuItem_Click(Object sender, EventArgs e) {
-      Thread thread;
-      Thread thread1;
       this.running = 0;
-      thread1 = this.th;
-      if (thread1 != null) {
-        thread1.Join();
+      if (this.th != null) {
+        this.th.Join();
       }
-      Form3 form = this.view_form;
-      form.running = 0;
-      thread = this.vw;
-      if (thread != null && thread.IsAlive) {
+      this.view_form.running = 0;
+      if (this.vw != null && this.vw.IsAlive) {
         this.vw.Join();
       }
       this.edit_form.Location = new Point(this.Location.X, this.Location.Y);
@@ -503,23 +481,16 @@ namespace denji {
     }
 
     private void startToolStripMenuItem_Click(Object sender, EventArgs e) {
-      Thread thread;
-      Thread thread1;
       String text;
-      float num1;
       this.running = 0;
-      thread1 = this.th;
-      if (thread1 != null) {
-        thread1.Join();
+      if (this.th != null) {
+        this.th.Join();
       }
-      Form3 form = this.view_form;
-      form.running = 0;
-      thread = this.vw;
-      if (thread != null && thread.IsAlive) {
+      this.view_form.running = 0;
+      if (this.vw != null && this.vw.IsAlive) {
         this.vw.Join();
       }
-      num1 = (float)FDTD.dz;
-      D3D.zr = num1 / (float)FDTD.dx;
+      D3D.zr = (float)FDTD.dz / (float)FDTD.dx;
       if (!this.init_graphics()) {
         return;
       }
@@ -537,39 +508,29 @@ namespace denji {
     }
 
     private void stopToolStripMenuItem_Click(Object sender, EventArgs e) {
-      Thread thread;
-      Thread thread1;
       this.running = 0;
-      thread1 = this.th;
-      if (thread1 != null) {
-        thread1.Join();
+      if (this.th != null) {
+        this.th.Join();
       }
-      Form3 form = this.view_form;
-      form.running = 0;
-      thread = this.vw;
-      if (thread != null && thread.IsAlive) {
+      this.view_form.running = 0;
+      if (this.vw != null && this.vw.IsAlive) {
         this.vw.Join();
       }
       this.init_draw();
     }
 
     private void viewerToolStripMenuItem_Click(Object sender, EventArgs e) {
-      Thread thread1;
-      thread1 = this.vw;
-      Form3 form = this.view_form;
-      if (thread1 == null || !thread1.IsAlive) {
+      if (this.vw == null || !this.vw.IsAlive) {
         if (this.running != 0) {
-          form.running = 1;
+          this.view_form.running = 1;
         } else {
-          form.predraw();
+          this.view_form.predraw();
         }
-        Size size = this.Size;
-        Point point = this.Location;
-        form.Location = new Point(size.Width + point.X, point.Y);
-        this.vw = new Thread(new ThreadStart(form.run));
+        this.view_form.Location = new Point(this.Size.Width + this.Location.X, this.Location.Y);
+        this.vw = new Thread(new ThreadStart(this.view_form.run));
         this.vw.Start();
       }
-      form.Visible = true;
+      this.view_form.Visible = true;
     }
 
     private void wipeToolStripMenuItem_Click(Object sender, EventArgs e) {
