@@ -34,46 +34,46 @@ public struct SOURCE
 
 	public double Cw(double t, double dxz)
 	{
-		double num = freq * (UNIT.PI * 2.0) * t;
-		int num2 = (int)(num / (UNIT.PI * 2.0));
-		num -= UNIT.PI * 2.0 * (double)num2;
-		return Math.Sin(num) * (volt * 2.0) / dxz;
+		double phase = freq * UNIT.PI2 * t;
+		int cycles = (int)(phase / UNIT.PI2);
+		phase -= UNIT.PI2 * cycles;
+		return Math.Sin(phase) * (volt * 2.0) / dxz;
 	}
 
 	public double Gauss(double t, double dxz, double dt)
 	{
-		double num = 0.646 / (0.02 / dt);
-		double num2 = (t - num) / (num * 0.29);
-		return Math.Exp(0.0 - num2 * num2) * (volt * 2.0) / dxz;
+		double center = 0.646 / (0.02 / dt);
+		double x = (t - center) / (center * 0.29);
+		return Math.Exp(0.0 - x * x) * (volt * 2.0) / dxz;
 	}
 
 	public double Pulse(double t, double dxz, double dt)
 	{
-		double num = 1.0 / (freq * dt);
-		double num3 = t / dt;
-		double num4 = 20.0;
-		double num5 = num * 0.5;
-		double num6 = num * 0.2;
-		if (num6 < 20.0)
+		double period = 1.0 / (freq * dt);
+		double step = t / dt;
+		double rise = 20.0;
+		double half = period * 0.5;
+		double fifth = period * 0.2;
+		if (fifth < 20.0)
 		{
-			num4 = num6;
+			rise = fifth;
 		}
-		if (volt < 0.0 && num3 < num4)
+		if (volt < 0.0 && step < rise)
 		{
 			return volt * -0.01 / dxz;
 		}
-		num3 -= (double)(int)(num3 / num) * num;
+		step -= (int)(step / period) * period;
 		double result;
-		if (num3 < num4)
+		if (step < rise)
 		{
-			double num7 = Math.Exp(num3 * 10.0 / num4 - 5.0);
-			result = num7 / (num7 + 1.0);
+			double e = Math.Exp(step * 10.0 / rise - 5.0);
+			result = e / (e + 1.0);
 			if (volt < 0.0)
 			{
 				result -= 1.0;
 			}
 		}
-		else if (num3 < num5)
+		else if (step < half)
 		{
 			if (volt >= 0.0)
 			{
@@ -84,10 +84,10 @@ public struct SOURCE
 				result = -0.005;
 			}
 		}
-		else if (num3 < num5 + num4)
+		else if (step < half + rise)
 		{
-			double num7 = Math.Exp((num3 - num5) * 10.0 / num4 - 5.0);
-			result = 1.0 - num7 / (num7 + 1.0);
+			double e = Math.Exp((step - half) * 10.0 / rise - 5.0);
+			result = 1.0 - e / (e + 1.0);
 			if (volt < 0.0)
 			{
 				result -= 1.0;
@@ -106,32 +106,32 @@ public struct SOURCE
 
 	public double Switch(double t, double dt)
 	{
-		double num = 1.0 / (freq * dt);
-		double num2 = num * 0.5;
-		double num4 = t / dt;
-		double num5 = 20.0;
-		double num6 = sig_on;
-		double num7 = num * 0.2;
-		if (num7 < 20.0)
+		double period = 1.0 / (freq * dt);
+		double half = period * 0.5;
+		double step = t / dt;
+		double rise = 20.0;
+		double sigma = sig_on;
+		double fifth = period * 0.2;
+		if (fifth < 20.0)
 		{
-			num5 = num7;
+			rise = fifth;
 		}
-		num4 -= (double)(int)(num4 / num) * num;
-		if (num4 < num5)
+		step -= (int)(step / period) * period;
+		if (step < rise)
 		{
-			double num3 = num4 / num5;
-			num6 = 1.0 / ((1.0 - num3) / sig_on + num3 / sig_off);
+			double x = step / rise;
+			sigma = 1.0 / ((1.0 - x) / sig_on + x / sig_off);
 		}
-		else if (num4 < num2)
+		else if (step < half)
 		{
-			num6 = sig_off;
+			sigma = sig_off;
 		}
-		else if (num4 < num5 + num2)
+		else if (step < rise + half)
 		{
-			double num3 = (num4 - num2) / num5;
-			num6 = 1.0 / ((1.0 - num3) / sig_off + num3 / sig_on);
+			double x = (step - half) / rise;
+			sigma = 1.0 / ((1.0 - x) / sig_off + x / sig_on);
 		}
-		return num6;
+		return sigma;
 	}
 
 	public double DC(double dxz)

@@ -33,35 +33,35 @@ internal class UNIT
 		double result = default(double);
 		if (w < h)
 		{
-			double num = 1.0 - w / h;
-			double num2 = (1.0 / Math.Sqrt(h * 12.0 / w + 1.0) + num * 0.04 * num) * ((er - 1.0) * 0.5) + (er + 1.0) * 0.5;
-			double num3 = Math.Log(h * 8.0 / w + w * 0.25 / h) * 60.0;
-			result = num3 / Math.Sqrt(num2);
+			double narrow = 1.0 - w / h;
+			double ereff = (1.0 / Math.Sqrt(h * 12.0 / w + 1.0) + narrow * 0.04 * narrow) * ((er - 1.0) * 0.5) + (er + 1.0) * 0.5;
+			double z = Math.Log(h * 8.0 / w + w * 0.25 / h) * 60.0;
+			result = z / Math.Sqrt(ereff);
 		}
 		else
 		{
-			double num4 = (er - 1.0) * 0.5 / Math.Sqrt(h * 12.0 / w + 1.0) + (er + 1.0) * 0.5;
-			double num5 = PI * 120.0;
-			double num6 = w / h;
-			double num7 = Math.Log(num6 + 1.444) * 0.667 + (num6 + 1.393);
-			result = num5 / (Math.Sqrt(num4) * num7);
+			double ereff = (er - 1.0) * 0.5 / Math.Sqrt(h * 12.0 / w + 1.0) + (er + 1.0) * 0.5;
+			double z = PI * 120.0;
+			double u = w / h;
+			double width = Math.Log(u + 1.444) * 0.667 + (u + 1.393);
+			result = z / (Math.Sqrt(ereff) * width);
 		}
 		return result;
 	}
 
 	public static double x2f(string str)
 	{
-		string str2 = null;
-		string str4 = null;
+		string number = null;
+		string prefix = null;
 		int i = 0;
 		if (str.Length > 0)
 		{
 			while (i < str.Length)
 			{
-				if ((int)str[i] > 57)
+				if (str[i] > 57)
 				{
-					str2 = str.Substring(0, i);
-					str4 = str.Substring(i);
+					number = str.Substring(0, i);
+					prefix = str.Substring(i);
 					break;
 				}
 				i++;
@@ -73,59 +73,59 @@ internal class UNIT
 		}
 		if (i == str.Length)
 		{
-			str2 = str;
-			str4 = "";
+			number = str;
+			prefix = "";
 		}
-		double num = double.Parse(str2);
+		double value = double.Parse(number);
 		for (i = 0; i < unit_val.Length; i++)
 		{
-			if (str4 == unit_str[i])
+			if (prefix == unit_str[i])
 			{
-				return unit_val[i] * num;
+				return unit_val[i] * value;
 			}
 		}
-		return num;
+		return value;
 	}
 
 	public static string f2x(double value)
 	{
-		int num = 1;
+		int sign = 1;
 		string result = null;
 		if (value < 0.0)
 		{
-			num = -1;
+			sign = -1;
 			value *= -1.0;
 		}
 		if (value < unit_val[0])
 		{
-			result = "" + (double)num * value;
+			result = "" + sign * value;
 		}
 		else
 		{
 			for (int i = 0; i < unit_val.Length; i++)
 			{
-				double num2 = value / unit_val[i];
-				if (!(num2 > 999.9))
+				double scaled = value / unit_val[i];
+				if (!(scaled > 999.9))
 				{
-					int arg;
-					if (num2 < 0.9999)
+					int digits;
+					if (scaled < 0.9999)
 					{
-						arg = 3;
+						digits = 3;
 					}
-					else if (num2 < 10.0)
+					else if (scaled < 10.0)
 					{
-						arg = 2;
+						digits = 2;
 					}
-					else if (num2 < 100.0)
+					else if (scaled < 100.0)
 					{
-						arg = 1;
+						digits = 1;
 					}
 					else
 					{
-						arg = 0;
+						digits = 0;
 					}
-					double num3 = (double)num * num2;
-					result = num3.ToString("F" + arg) + unit_str[i];
+					double signed = sign * scaled;
+					result = signed.ToString("F" + digits) + unit_str[i];
 					break;
 				}
 			}
