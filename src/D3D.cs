@@ -354,7 +354,7 @@ public partial class D3D : IDisposable
 		Module1.primitive = _D3DPRIMITIVETYPE.D3DPT_POINTLIST;
 	}
 
-	public unsafe static void set_line()
+	public static void set_line()
 	{
 		Module1.primitive = _D3DPRIMITIVETYPE.D3DPT_LINELIST;
 	}

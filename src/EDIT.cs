@@ -112,12 +112,12 @@ public class EDIT : IDisposable
   {
     int hi = (((sbyte) buf[0]) * 100) + ((sbyte) buf[1]);
     int mant = ((hi * 100) + ((sbyte) buf[2]));
-    double e = (double) ((sbyte) buf[3]);
+    double e = (sbyte) buf[3];
     if (mant == 0)
     {
       return 0.0;
     }
-    return (Math.Pow(10.0, e) * ((double) mant));
+    return (Math.Pow(10.0, e) * mant);
   }
 
   private Brush set_brush(int m)
@@ -476,7 +476,7 @@ public class EDIT : IDisposable
 			{
 				if (this.shade[i, j] != 0)
 				{
-					brush = new SolidBrush(Color.FromArgb(0xff, (int) this.shade[i, j], (int) this.shade[i, j], (int) this.shade[i, j]));
+					brush = new SolidBrush(Color.FromArgb(0xff, this.shade[i, j], this.shade[i, j], this.shade[i, j]));
 				}
 				else
 				{

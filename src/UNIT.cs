@@ -30,7 +30,7 @@ internal class UNIT
 
 	public static double z0us(double er, double w, double h)
 	{
-		double result = default(double);
+		double result;
 		if (w < h)
 		{
 			double narrow = 1.0 - w / h;

@@ -20,7 +20,7 @@ internal class VIEW_func
 		int index;
 		for (index = start; index < stop; index++)
 		{
-			double angle = UNIT.PI2 * (double)index * 0.003125;
+			double angle = UNIT.PI2 * index * 0.003125;
 			VIEW.sr[index] = Math.Sin(angle);
 			VIEW.cr[index] = Math.Cos(angle);
 			VIEW.rotx[index] = (int)(40.0 - VIEW.sr[index] * 39.0);
@@ -80,31 +80,31 @@ internal class VIEW_func
 				}
 				double ex = cosSum.ex;
 				double ex2 = sinSum.ex;
-				VIEW.freq[bin].ex = Math.Log10(Math.Sqrt(ex * ex + ex2 * ex2) / (double)VIEW.nmax);
+				VIEW.freq[bin].ex = Math.Log10(Math.Sqrt(ex * ex + ex2 * ex2) / VIEW.nmax);
 				double ey = cosSum.ey;
 				double ey2 = sinSum.ey;
-				VIEW.freq[bin].ey = Math.Log10(Math.Sqrt(ey * ey + ey2 * ey2) / (double)VIEW.nmax);
+				VIEW.freq[bin].ey = Math.Log10(Math.Sqrt(ey * ey + ey2 * ey2) / VIEW.nmax);
 				double ez = cosSum.ez;
 				double ez2 = sinSum.ez;
-				VIEW.freq[bin].ez = Math.Log10(Math.Sqrt(ez * ez + ez2 * ez2) / (double)VIEW.nmax);
+				VIEW.freq[bin].ez = Math.Log10(Math.Sqrt(ez * ez + ez2 * ez2) / VIEW.nmax);
 				double hx = cosSum.hx;
 				double hx2 = sinSum.hx;
-				VIEW.freq[bin].hx = Math.Log10(Math.Sqrt(hx * hx + hx2 * hx2) / (double)VIEW.nmax);
+				VIEW.freq[bin].hx = Math.Log10(Math.Sqrt(hx * hx + hx2 * hx2) / VIEW.nmax);
 				double hy = cosSum.hy;
 				double hy2 = sinSum.hy;
-				VIEW.freq[bin].hy = Math.Log10(Math.Sqrt(hy * hy + hy2 * hy2) / (double)VIEW.nmax);
+				VIEW.freq[bin].hy = Math.Log10(Math.Sqrt(hy * hy + hy2 * hy2) / VIEW.nmax);
 				double hz = cosSum.hz;
 				double hz2 = sinSum.hz;
-				VIEW.freq[bin].hz = Math.Log10(Math.Sqrt(hz * hz + hz2 * hz2) / (double)VIEW.nmax);
+				VIEW.freq[bin].hz = Math.Log10(Math.Sqrt(hz * hz + hz2 * hz2) / VIEW.nmax);
 				double ix = cosSum.ix;
 				double ix2 = sinSum.ix;
-				VIEW.freq[bin].ix = Math.Log10(Math.Sqrt(ix * ix + ix2 * ix2) / (double)VIEW.nmax);
+				VIEW.freq[bin].ix = Math.Log10(Math.Sqrt(ix * ix + ix2 * ix2) / VIEW.nmax);
 				double iy = cosSum.iy;
 				double iy2 = sinSum.iy;
-				VIEW.freq[bin].iy = Math.Log10(Math.Sqrt(iy * iy + iy2 * iy2) / (double)VIEW.nmax);
+				VIEW.freq[bin].iy = Math.Log10(Math.Sqrt(iy * iy + iy2 * iy2) / VIEW.nmax);
 				double iz = cosSum.iz;
 				double iz2 = sinSum.iz;
-				VIEW.freq[bin].iz = Math.Log10(Math.Sqrt(iz * iz + iz2 * iz2) / (double)VIEW.nmax);
+				VIEW.freq[bin].iz = Math.Log10(Math.Sqrt(iz * iz + iz2 * iz2) / VIEW.nmax);
 				index++;
 				bin--;
 			}
